@@ -37,7 +37,7 @@ namespace Tests
             Station station = new Station();
             station.LogSample("rf_golden.xml");
             Assert.Contains("DataProcessor: PASS", Station.Host("DataProcessor", "CreateGoldUnit=1"));
-            Assert.Equal(File.ReadAllText(station.File(@"C:\LOGS2\StnCal\res0.xml")), File.ReadAllText(Path.Combine(station.Efs, "GoldenData.xml")));
+            Assert.Equal(File.ReadAllText(station.Mapped(@"C:\LOGS2\StnCal\res0.xml")), File.ReadAllText(Path.Combine(station.Efs, "GoldenData.xml")));
 
             Res res = Station.Read<Res>(Path.Combine(station.Efs, "GoldenData.xml"));
             Assert.Equal(new[] { "GSM", "WCDMA", "TDSCDMA", "LTE", "CDMA", "NR5GSUB6" }, res.TestTech.Cast<TestTech>().Select(t => t.Tech));
@@ -52,7 +52,7 @@ namespace Tests
             Assert.Equal(new[] { "78", "636666", "22.6", "-80.9" }, new[] { nr.Band, nr.Chan, nr.Tx, nr.Rx });
 
             Assert.Contains("DataProcessor: PASS", Station.Host("DataProcessor", "CreateGoldUnit=1", "TestTech=1"));
-            Assert.Equal(File.ReadAllText(station.File(@"C:\LOGS2\StnCal\sub6_res0.xml")), File.ReadAllText(Path.Combine(station.Efs, "Sub6_GoldenData.xml")));
+            Assert.Equal(File.ReadAllText(station.Mapped(@"C:\LOGS2\StnCal\sub6_res0.xml")), File.ReadAllText(Path.Combine(station.Efs, "Sub6_GoldenData.xml")));
         }
 
         [Fact]
@@ -93,7 +93,7 @@ namespace Tests
             station.LogSample("measure_station.xml");
             Assert.Contains("DataProcessorForceTRx: PASS", Station.Host("DataProcessorForceTRx", "CreateGoldUnit=0", "DRxUseAux=1"));
 
-            string[] backups = Directory.GetFiles(station.File(@"C:\LOGS2\StnCal")).Select(Path.GetFileName).ToArray();
+            string[] backups = Directory.GetFiles(station.Mapped(@"C:\LOGS2\StnCal")).Select(Path.GetFileName).ToArray();
             Assert.Contains(backups, name => name.EndsWith("_CrtGold.xml"));
             Assert.Contains(backups, name => name.EndsWith("_StnCal.xml"));
             // 32.3 - 33.3 + 0.6512 is negative
@@ -113,7 +113,7 @@ namespace Tests
             Assert.Contains("DataProcessor: PASS", Station.Host("DataProcessor", "CreateGoldUnit=1", "DUT_INDEX=2"));
             Assert.Equal("23.0", Station.Read<Res>(Path.Combine(station.Efs, "GoldenData.xml")).TestTech.Cast<TestTech>()
                 .Where(t => t.Tech == "LTE").Select(t => ((TestChan)t.TestChan[0]).Tx).Single());
-            Assert.True(File.Exists(station.File(@"C:\LOGS2\StnCal\res2.xml")));
+            Assert.True(File.Exists(station.Mapped(@"C:\LOGS2\StnCal\res2.xml")));
 
             station.LogSample("rf_station.xml", 2, "dut2_rf_station.xml");
             Assert.Contains("DataProcessor: PASS", Station.Host("DataProcessor", "CreateGoldUnit=0", "DUT_INDEX=2"));

@@ -30,7 +30,7 @@ namespace Tests
             foreach (string database in new[] { Database(0), Database(dut) })
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(database));
-                System.IO.File.Copy(Path.Combine(Repo, "003_QDARTMFGStationCalDLL/Databases/CalDB_NET.xml"), database, true);
+                File.Copy(Path.Combine(Repo, "003_QDARTMFGStationCalDLL/Databases/CalDB_NET.xml"), database, true);
             }
         }
 
@@ -39,7 +39,7 @@ namespace Tests
             return Path.Combine(Databases, dut == 0 ? "" : "DUT_" + dut, "CalDB_NET.xml");
         }
 
-        public string File(string windowsPath)
+        public string Mapped(string windowsPath)
         {
             return Path.Combine(Folder, windowsPath.Replace('\\', '/'));
         }
@@ -49,18 +49,18 @@ namespace Tests
         {
             string list = dut == 0 ? @"C:\Talvavan\QDART\Temp\LogFileList.txt" : @"C:\Talvavan\QDART\Temp\DUT_" + dut + @"\LogFileList.txt";
             Write(@"C:\LOGS2\StnCal\" + name, content);
-            Write(list, (System.IO.File.Exists(File(list)) ? System.IO.File.ReadAllText(File(list)) : "") + @"C:\LOGS2\StnCal\" + name + "\n");
+            Write(list, (File.Exists(Mapped(list)) ? File.ReadAllText(Mapped(list)) : "") + @"C:\LOGS2\StnCal\" + name + "\n");
         }
 
         public void LogSample(string sample, int dut = 0, string name = null)
         {
-            Log(System.IO.File.ReadAllText(Path.Combine(Repo, "examples/logs", sample)), name ?? sample, dut);
+            Log(File.ReadAllText(Path.Combine(Repo, "examples/logs", sample)), name ?? sample, dut);
         }
 
         void Write(string windowsPath, string content)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(File(windowsPath)));
-            System.IO.File.WriteAllText(File(windowsPath), content);
+            Directory.CreateDirectory(Path.GetDirectoryName(Mapped(windowsPath)));
+            File.WriteAllText(Mapped(windowsPath), content);
             Process.Start(new ProcessStartInfo("ln", "-sf \"" + windowsPath.Replace('\\', '/') + "\" \"" + windowsPath + "\"")
                 { WorkingDirectory = Folder, UseShellExecute = false }).WaitForExit();
         }
@@ -84,7 +84,7 @@ namespace Tests
 
         public static T Read<T>(string path)
         {
-            using (FileStream stream = System.IO.File.OpenRead(path))
+            using (FileStream stream = File.OpenRead(path))
                 return (T)new XmlSerializer(typeof(T)).Deserialize(stream);
         }
 
