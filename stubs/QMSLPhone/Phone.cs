@@ -20,7 +20,7 @@ namespace QC.QMSLPhone
         public void ConnectToServer(int port, uint timeout)
         {
             comPort = 0;
-            if (!string.IsNullOrEmpty(Efs) && Directory.Exists(Efs) && (port == 65535 || port == AttachedPort))
+            if (Directory.Exists(Efs) && (port == 65535 || port == AttachedPort))
                 comPort = AttachedPort;
         }
 
