@@ -84,6 +84,35 @@ namespace Tests
         }
 
         [Fact]
+        public void StationCalibrationFailsWhereNoLossIsStored()
+        {
+            // GSM 900 uplink (890-915 MHz) first below the stored points, then on a point whose loss can't be read
+            foreach (bool outOfRange in new[] { true, false })
+            {
+                Station station = new Station();
+                CalibrationData database = Station.Read<CalibrationData>(Station.Database(0));
+                CalPathInfo uplink = (CalPathInfo)database.CalConfig.Cast<CalConfigInfo>().Single(c => c.Name == "GSM").CalPath[1];
+                if (outOfRange)
+                    uplink.CalPoint.RemoveAt(0);
+                else
+                    uplink.CalPoint[0].Loss = "";
+                using (StreamWriter writer = new StreamWriter(Station.Database(0)))
+                    new System.Xml.Serialization.XmlSerializer(typeof(CalibrationData)).Serialize(writer, database);
+                string stored = File.ReadAllText(Station.Database(0));
+
+                station.LogSample("rf_golden.xml");
+                Assert.Contains("DataProcessor: PASS", Station.Host("DataProcessor", "CreateGoldUnit=1"));
+                station.LogSample("rf_station.xml");
+                Assert.Contains("No stored loss for Chan: 1 for Tech: GSM", Station.Host("DataProcessor", "CreateGoldUnit=0"));
+                station.LogSample("measure_golden.xml");
+                Assert.Contains("DataProcessorForceTRx: PASS", Station.Host("DataProcessorForceTRx", "CreateGoldUnit=1"));
+                station.LogSample("measure_station.xml");
+                Assert.Contains("No stored loss for Chan: 62 for Tech: GSM", Station.Host("DataProcessorForceTRx", "CreateGoldUnit=0"));
+                Assert.Equal(stored, File.ReadAllText(Station.Database(0)));
+            }
+        }
+
+        [Fact]
         public void ForceTRxCalibrationFollowsUplinkAndFloorsNegativeLosses()
         {
             Station station = new Station();

@@ -358,7 +358,7 @@ namespace QDART_MFG_StationCal_DLL
                         xmlPath = matchxml.ToList().Last();
                 }
                 else
-                    xmlPath = File.ReadAllLines(LOG_LINES_MULTI_DUT, Encoding.Default).ToList().Last(line => line.Contains(".xml"));
+                    xmlPath = File.ReadAllLines(LOG_LINES_MULTI_DUT, Encoding.Default).ToList().LastOrDefault(line => line.Contains(".xml"));
 
                 if (File.Exists(xmlPath))// XML Source file
                 {
@@ -1138,6 +1138,11 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "Not found same Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
+                                    if (double.Parse(tempChan.ULLoss) == -999 || double.Parse(tempChan.DLLoss) == -999)
+                                    {
+                                        QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
+                                        return false;
+                                    }
                                     frequecy = Common.CalculateULFrequency((ushort)(int)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
                                     // The uplink point is calculated before the Rx check passes
                                     // through; Tx is parsed unconditionally, so an empty Tx here
@@ -1177,6 +1182,11 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "Not found same Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
+                                    if (double.Parse(tempChan.DLLoss) == -999)
+                                    {
+                                        QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
+                                        return false;
+                                    }
                                     frequecy = Common.CalculateDLFrequency((ushort)(int)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
                                     loss = double.Parse(chan.Rx1) - double.Parse(tempChan.Rx1) + double.Parse(tempChan.DLLoss);
                                     loss = Math.Round(loss, 4);
@@ -1200,6 +1210,11 @@ namespace QDART_MFG_StationCal_DLL
                                     if (chan == null)
                                     {
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "Not found same Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
+                                        return false;
+                                    }
+                                    if (double.Parse(tempChan.ULLoss) == -999)
+                                    {
+                                        QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
                                     frequecy = Common.CalculateULFrequency((ushort)(ushort.Parse(tempChan.BandEnum)), uint.Parse(tempChan.Chan));
@@ -1254,6 +1269,11 @@ namespace QDART_MFG_StationCal_DLL
                                             return false;
                                         }
 
+                                        if (double.Parse(tempChan.DLLoss) == -999)
+                                        {
+                                            QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
+                                            return false;
+                                        }
                                         frequecy = Common.CalculateDLFrequency((ushort)ushort.Parse(tempChan.BandEnum), 
                                             Common.CalculateDLChannel((ushort)ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan)));
                                         loss = double.Parse(chan.Rx) - double.Parse(tempChan.Rx) + double.Parse(tempChan.DLLoss);
@@ -1284,6 +1304,11 @@ namespace QDART_MFG_StationCal_DLL
                                     if (chan == null)
                                     {
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "Not found same Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
+                                        return false;
+                                    }
+                                    if (double.Parse(tempChan.DLLoss) == -999)
+                                    {
+                                        QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
                                     frequecy = Common.CalculateDLFrequency((ushort)ushort.Parse(tempChan.BandEnum),
@@ -1384,7 +1409,7 @@ namespace QDART_MFG_StationCal_DLL
                         xmlPath = matchxml.ToList().Last();
                 }
                 else
-                    xmlPath = File.ReadAllLines(LOG_LINES_MULTI_DUT, Encoding.Default).ToList().Last(line => line.Contains(".xml"));
+                    xmlPath = File.ReadAllLines(LOG_LINES_MULTI_DUT, Encoding.Default).ToList().LastOrDefault(line => line.Contains(".xml"));
 
                 if (File.Exists(xmlPath))// XML Source file
                 {
@@ -1553,14 +1578,14 @@ namespace QDART_MFG_StationCal_DLL
                                     phone.EFS_SyncWithWait(1000);
 
                                     // The time stamp uses '-' and '_' instead of '/' and ':' so it
-                                    // can be used in a file name. File.Copy throws if two runs
-                                    // fall within the same minute.
+                                    // can be used in a file name. A second run within the same
+                                    // minute overwrites that minute's backups.
                                     string nowupdateDateTime = (DateTime.Now.ToShortDateString().Remove(DateTime.Now.ToShortDateString().Length - 4, 2)
                                       + " " + DateTime.Now.ToLongTimeString().Substring(0, DateTime.Now.ToLongTimeString().Length - 3)).Replace("/", "-").Replace(":", "_");
 
-                                    File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold.xml"));
+                                    File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold.xml"), true);
                                     if (ForceTRX)
-                                        File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold_CalDB.xml"));
+                                        File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold_CalDB.xml"), true);
                                 }
                                 else
                                 {
@@ -1579,9 +1604,9 @@ namespace QDART_MFG_StationCal_DLL
                                     string updateDateTime = (DateTime.Now.ToShortDateString().Remove(DateTime.Now.ToShortDateString().Length - 4, 2)
                                       + DateTime.Now.ToLongTimeString().Substring(0, DateTime.Now.ToLongTimeString().Length - 3)).Replace("/", "-").Replace(":", "_");
 
-                                    File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal.xml"));
+                                    File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal.xml"), true);
                                     if (ForceTRX)
-                                        File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal_CalDB.xml"));
+                                        File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal_CalDB.xml"), true);
 
                                     QTMDotNetKernelInterface.DebugMessage.Write("Debug", "Read file from golden Unit done.");
 
@@ -1731,8 +1756,8 @@ namespace QDART_MFG_StationCal_DLL
         /// Returns the stored fixture loss for a tech name and path number at freq, read fresh from
         /// this DUT's CalDB_NET.xml on every call. If the path is linked (a CalPathLink whose
         /// DestPathNumber equals CalPath), the source config and path override the direct path's
-        /// value. It returns -999 when the database is missing or the frequency is out of range,
-        /// and 0 on any exception.
+        /// value. It returns -999 when the database is missing, the frequency is out of range or
+        /// anything throws.
         /// </summary>
         double GetLoss2Freq(string CalConfig, int CalPath, double freq)
         {
@@ -1816,7 +1841,7 @@ namespace QDART_MFG_StationCal_DLL
             catch (Exception e)
             {
                 QTMDotNetKernelInterface.DebugMessage.Write("Error", e.Message);
-                return 0;
+                return -999;
             }
             return loss;
         }
