@@ -461,10 +461,10 @@ namespace QDART_MFG_StationCal_DLL
                                         // channel's UL/DL frequency (paths 5 and 4).
                                         // StnCalDataProcessor adds these to the reading
                                         // difference.
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq(TECH_GSM, 5, freq).ToString();
 
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq(TECH_GSM, 4, freq).ToString();
 
                                         testChan.Rx1 = "";
@@ -500,9 +500,9 @@ namespace QDART_MFG_StationCal_DLL
 
                                         testChan.Band = strBand;
 
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair["WCDMA_BC" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair["WCDMA_BC" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq(TECH_WCDMA, 5, freq).ToString();
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair["WCDMA_BC" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair["WCDMA_BC" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq(TECH_WCDMA, 4, freq).ToString();
 
                                         testChan.Rx1 = "";
@@ -540,9 +540,9 @@ namespace QDART_MFG_StationCal_DLL
                                             }
                                         }
 
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair["TDSCDMA_" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair["TDSCDMA_" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq(TECH_TDSCDMA, 5, freq).ToString();
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair["TDSCDMA_" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair["TDSCDMA_" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq(TECH_TDSCDMA, 4, freq).ToString();
 
                                         testChan.Rx1 = "";
@@ -668,9 +668,9 @@ namespace QDART_MFG_StationCal_DLL
                                             }
                                         }
 
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair["LTE_BC" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair["LTE_BC" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq(TECH_LTE, 5, freq).ToString();
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair["LTE_BC" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair["LTE_BC" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq(TECH_LTE, 4, freq).ToString();
 
                                         if (testChan.Rx1 == null)
@@ -710,9 +710,9 @@ namespace QDART_MFG_StationCal_DLL
                                             }
                                         }
 
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq(TECH_CDMA, 5, freq).ToString();
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair[testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq(TECH_CDMA, 4, freq).ToString();
 
                                         testChan.Rx1 = "";
@@ -795,9 +795,9 @@ namespace QDART_MFG_StationCal_DLL
                                             }
                                          }
 
-                                        freq = Common.CalculateULFrequency((ushort)(int)Common.bandPair["NR5GSUB6_" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateULFrequency((ushort)Common.bandPair["NR5GSUB6_" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.ULLoss = GetLoss2Freq("5GNR_SUB6", 5, freq).ToString();
-                                        freq = Common.CalculateDLFrequency((ushort)(int)Common.bandPair["NR5GSUB6_" + testChan.Band], uint.Parse(testChan.Chan));
+                                        freq = Common.CalculateDLFrequency((ushort)Common.bandPair["NR5GSUB6_" + testChan.Band], uint.Parse(testChan.Chan));
                                         testChan.DLLoss = GetLoss2Freq("5GNR_SUB6", 4, freq).ToString();
 
                                         if (testChan.Rx1 == null)
@@ -1019,8 +1019,7 @@ namespace QDART_MFG_StationCal_DLL
                         // don't shift the positions still to be removed.
                         if (removeIndex.Count != 0)
                         {
-                            int[] tmpArr = removeIndex.Reverse().ToArray();
-                            foreach (int pos in tmpArr)
+                            foreach (int pos in removeIndex.Reverse())
                             {
                                 tmpConfig.CalPathLink.RemoveAt(pos);
                             }
@@ -1143,7 +1142,7 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
-                                    frequecy = Common.CalculateULFrequency((ushort)(int)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
+                                    frequecy = Common.CalculateULFrequency((ushort)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
                                     // The uplink point is calculated before the Rx check passes
                                     // through; Tx is parsed unconditionally, so an empty Tx here
                                     // makes double.Parse throw.
@@ -1159,7 +1158,7 @@ namespace QDART_MFG_StationCal_DLL
                                         shareTempCal_UL.Add(newCalPoint);
                                     }
 
-                                    frequecy = Common.CalculateDLFrequency((ushort)(int)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
+                                    frequecy = Common.CalculateDLFrequency((ushort)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
                                     loss = double.Parse(chan.Rx) - double.Parse(tempChan.Rx) + double.Parse(tempChan.DLLoss);
                                     loss = Math.Round(loss, 4);
 
@@ -1187,7 +1186,7 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
-                                    frequecy = Common.CalculateDLFrequency((ushort)(int)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
+                                    frequecy = Common.CalculateDLFrequency((ushort)Common.bandPair[strBand], uint.Parse(tempChan.Chan));
                                     loss = double.Parse(chan.Rx1) - double.Parse(tempChan.Rx1) + double.Parse(tempChan.DLLoss);
                                     loss = Math.Round(loss, 4);
 
@@ -1217,7 +1216,7 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
-                                    frequecy = Common.CalculateULFrequency((ushort)(ushort.Parse(tempChan.BandEnum)), uint.Parse(tempChan.Chan));
+                                    frequecy = Common.CalculateULFrequency(ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan));
                                     loss = double.Parse(chan.Tx) - double.Parse(tempChan.Tx) + double.Parse(tempChan.ULLoss);
                                     loss = Math.Round(loss, 4);
                                     QTMDotNetKernelInterface.DebugMessage.Write("Log", "TX freq: " + frequecy.ToString() + " Loss(" + loss.ToString() + ")= " + chan.Tx + " - " + tempChan.Tx + " + " + tempChan.ULLoss);
@@ -1246,8 +1245,8 @@ namespace QDART_MFG_StationCal_DLL
                                     {
                                         newShareCalPoint_DL = new CalPointInfo();
                                         newShareCalPoint_DL.Loss = newCalPoint.Loss;
-                                        newShareCalPoint_DL.Freq = Common.CalculateDLFrequency((ushort)ushort.Parse(tempChan.BandEnum),
-                                            Common.CalculateDLChannel((ushort)ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan))).ToString();
+                                        newShareCalPoint_DL.Freq = Common.CalculateDLFrequency(ushort.Parse(tempChan.BandEnum),
+                                            Common.CalculateDLChannel(ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan))).ToString();
                                             QTMDotNetKernelInterface.DebugMessage.Write("Debug", "RX freq: " + newShareCalPoint_DL.Freq + " Loss: " + newShareCalPoint_DL.Loss + " Chan: " + tempChan.Chan+" Selected DownlinkFollowUplink");
                                         if (!Common.InArray(newShareCalPoint_DL.Freq, itemsRx.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)))
                                         {
@@ -1274,8 +1273,8 @@ namespace QDART_MFG_StationCal_DLL
                                             QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                             return false;
                                         }
-                                        frequecy = Common.CalculateDLFrequency((ushort)ushort.Parse(tempChan.BandEnum), 
-                                            Common.CalculateDLChannel((ushort)ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan)));
+                                        frequecy = Common.CalculateDLFrequency(ushort.Parse(tempChan.BandEnum), 
+                                            Common.CalculateDLChannel(ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan)));
                                         loss = double.Parse(chan.Rx) - double.Parse(tempChan.Rx) + double.Parse(tempChan.DLLoss);
                                         QTMDotNetKernelInterface.DebugMessage.Write("Log", "RX freq: " + frequecy.ToString() + " Loss(" + loss.ToString() + ")= " + chan.Rx + " - " + tempChan.Rx + " + " + tempChan.DLLoss);
                                         loss = Math.Round(loss, 4);
@@ -1311,8 +1310,8 @@ namespace QDART_MFG_StationCal_DLL
                                         QTMDotNetKernelInterface.DebugMessage.Write("Error", "No stored loss for Chan: " + tempChan.Chan + " for Tech: " + tempTech.Tech + " Band: " + tempChan.Band);
                                         return false;
                                     }
-                                    frequecy = Common.CalculateDLFrequency((ushort)ushort.Parse(tempChan.BandEnum),
-                                        Common.CalculateDLChannel((ushort)ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan)));
+                                    frequecy = Common.CalculateDLFrequency(ushort.Parse(tempChan.BandEnum),
+                                        Common.CalculateDLChannel(ushort.Parse(tempChan.BandEnum), uint.Parse(tempChan.Chan)));
                                     loss = double.Parse(chan.Rx1) - double.Parse(tempChan.Rx1) + double.Parse(tempChan.DLLoss);
                                     QTMDotNetKernelInterface.DebugMessage.Write("Log", "RX1 freq: " + frequecy.ToString() + " Loss(" + loss.ToString() + ")= " + chan.Rx1 + " - " + tempChan.Rx1 + " + " + tempChan.DLLoss);
                                     loss = Math.Round(loss, 4);
@@ -1494,12 +1493,12 @@ namespace QDART_MFG_StationCal_DLL
                                                 break;
                                             case Path_Type.RX0:
                                                 freq = Common.CalculateDLFrequency((ushort)int.Parse(testChan.BandEnum), 
-                                                    Common.CalculateDLChannel((ushort)ushort.Parse(testChan.BandEnum), uint.Parse(testChan.Chan)));
+                                                    Common.CalculateDLChannel(ushort.Parse(testChan.BandEnum), uint.Parse(testChan.Chan)));
                                                 testChan.DLLoss = GetLoss2Freq(strCurTech, 4, freq).ToString();
                                                 break;
                                             case Path_Type.RX1:
                                                 freq = Common.CalculateDLFrequency((ushort)int.Parse(testChan.BandEnum), 
-                                                    Common.CalculateDLChannel((ushort)ushort.Parse(testChan.BandEnum), uint.Parse(testChan.Chan)));
+                                                    Common.CalculateDLChannel(ushort.Parse(testChan.BandEnum), uint.Parse(testChan.Chan)));
                                                 testChan.DLLoss = GetLoss2Freq(strCurTech, 14, freq).ToString();
                                                 break;
                                         }
@@ -1661,15 +1660,13 @@ namespace QDART_MFG_StationCal_DLL
             // rather than shifting that point twice.
             if (bandAid > 0 && sortCp.Count > 1)
             {
-                var tmp2 = sortCp.First();
-                KeyValuePair<double, string> newitem2 = new KeyValuePair<double, string>(tmp2.Key - bandAid, tmp2.Value);
-                sortCp.Remove(tmp2.Key);
-                sortCp.Add(newitem2.Key, newitem2.Value);
+                var first = sortCp.First();
+                sortCp.Remove(first.Key);
+                sortCp.Add(first.Key - bandAid, first.Value);
 
-                var tmp = sortCp.Last();
-                KeyValuePair<double, string> newitem = new KeyValuePair<double, string>(tmp.Key + bandAid, tmp.Value);
-                sortCp.Remove(tmp.Key);
-                sortCp.Add(newitem.Key, newitem.Value);
+                var last = sortCp.Last();
+                sortCp.Remove(last.Key);
+                sortCp.Add(last.Key + bandAid, last.Value);
             }
 
             foreach (KeyValuePair<double, string> item in sortCp)
@@ -1781,7 +1778,6 @@ namespace QDART_MFG_StationCal_DLL
                     using (FileStream fs = new FileStream(tempPath2, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         var loadFile = new XmlSerializer(typeof(CalibrationData));
-                        calInfo = null;
                         calInfo = (CalibrationData)loadFile.Deserialize(fs);
                         fs.Close();
                     }
@@ -1885,11 +1881,9 @@ namespace QDART_MFG_StationCal_DLL
                                 // f3: loss = l1 + (freq - f1) * (l3 - l1) / (f3 - f1). Example:
                                 // points (800 MHz, 1.0 dB) and (900 MHz, 2.0 dB) give 1.5 dB at
                                 // 850 MHz. The result is rounded to 4 decimals.
-                                KeyValuePair<double, double> beginvalue = res.ElementAt(i);
-
                                 //(f2-f1)/(f3-f1)*(l3-l1) + l1，f1、f3是已知点，f2是计算点。
 
-                                loss = beginvalue.Value + (freq - res.ElementAt(i).Key) * (res.ElementAt(i + 1).Value - res.ElementAt(i).Value) / (res.ElementAt(i + 1).Key - res.ElementAt(i).Key);
+                                loss = current.Value + (freq - current.Key) * (next.Value - current.Value) / (next.Key - current.Key);
                                 loss = Math.Round(loss, 4);
                                 break;
                             }
