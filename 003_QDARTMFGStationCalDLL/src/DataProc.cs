@@ -772,15 +772,15 @@ namespace QDART_MFG_StationCal_DLL
                                             {
                                                 foreach (sourceTestCollectionTestDataSetCollectionDataSet rxdataSet in mode.DataSetCollection[2].DataSet)
                                                 {
-                                                    bool bTargetTx25 = false;
+                                                    bool bDLPower80 = false;
                                                     foreach (DI dataIn in rxdataSet.Inputs)
                                                     {
                                                         if (dataIn.N == "DL Power" && dataIn.V == "-80")
                                                         {
-                                                            bTargetTx25 = true;
+                                                            bDLPower80 = true;
                                                         }
                                                     }
-                                                    if (bTargetTx25)
+                                                    if (bDLPower80)
                                                     {
                                                         foreach (DataSetOutputsResult dataOut in rxdataSet.Outputs)
                                                         {
@@ -1561,15 +1561,14 @@ namespace QDART_MFG_StationCal_DLL
 
                             if (ConnnectToPhone())
                             {
-                                bool ForceTRX = true;
-                                // ForceTRX here only controls whether the installed CalDB is
-                                // copied as a backup. It is false when neither install location
-                                // has the file.
+                                bool installedDbFound = true;
+                                // The installed CalDB is copied as a backup only when one of the
+                                // two install locations has it.
                                 string golddbPath = @"C:\Program Files\Talvavan\QDART\Databases\CalDB_NET.xml";
                                 if (File.Exists(@"C:\Program Files (x86)\Qualcomm\QDART\Databases\CalDB_NET.xml"))
                                     golddbPath = @"C:\Program Files (x86)\Qualcomm\QDART\Databases\CalDB_NET.xml";
                                 else if (!File.Exists(golddbPath))
-                                    ForceTRX = false;
+                                    installedDbFound = false;
 
                                 if (CreateGoldUnit == TRUE_INT)
                                 {
@@ -1583,7 +1582,7 @@ namespace QDART_MFG_StationCal_DLL
                                       + " " + DateTime.Now.ToLongTimeString().Substring(0, DateTime.Now.ToLongTimeString().Length - 3)).Replace("/", "-").Replace(":", "_");
 
                                     File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold.xml"), true);
-                                    if (ForceTRX)
+                                    if (installedDbFound)
                                         File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(RES_LOG_PATH_MULTI_DUT), nowupdateDateTime + "_CrtGold_CalDB.xml"), true);
                                 }
                                 else
@@ -1604,7 +1603,7 @@ namespace QDART_MFG_StationCal_DLL
                                       + DateTime.Now.ToLongTimeString().Substring(0, DateTime.Now.ToLongTimeString().Length - 3)).Replace("/", "-").Replace(":", "_");
 
                                     File.Copy(RES_LOG_PATH_MULTI_DUT, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal.xml"), true);
-                                    if (ForceTRX)
+                                    if (installedDbFound)
                                         File.Copy(golddbPath, Path.Combine(Path.GetDirectoryName(LOCAL_FROM_REMOTE_LOG_PATH_MULTI_DUT), updateDateTime + "_StnCal_CalDB.xml"), true);
 
                                     QTMDotNetKernelInterface.DebugMessage.Write("Debug", "Read file from golden Unit done.");
