@@ -11,19 +11,19 @@ namespace RALNOZA.QTMApplication
 	public class Options : System.Windows.Forms.Form
 	{
 		private Infragistics.Win.Misc.UltraLabel lblTargetName;
-		private Infragistics.Win.Misc.UltraLabel ultraLabel2;
-		private Infragistics.Win.Misc.UltraLabel ultraLabel3;
+		private Infragistics.Win.Misc.UltraLabel lblIPAddress;
+		private Infragistics.Win.Misc.UltraLabel lblDefaultLocation;
 		private Infragistics.Win.UltraWinEditors.UltraTextEditor txtTargetName;
 		private Infragistics.Win.UltraWinEditors.UltraTextEditor txtDefaultLocation;
 		private Infragistics.Win.Misc.UltraButton btnOk;
-		private Infragistics.Win.Misc.UltraLabel ultraLabel1;
+		private Infragistics.Win.Misc.UltraLabel lblTimeout;
 		private Infragistics.Win.UltraWinEditors.UltraTextEditor txtIPAddress;
 		private System.Windows.Forms.ErrorProvider errorProvider;
 		private Infragistics.Win.Misc.UltraButton btnCancel;
 		private bool targetCreation = false;
 		private bool targetConnected = false;
 		private bool cancelCreation = false;
-		private Infragistics.Win.Misc.UltraLabel ultraLabel4;
+		private Infragistics.Win.Misc.UltraLabel lblPortNumber;
 		private Infragistics.Win.UltraWinEditors.UltraTextEditor txtTimeout;
 		private Infragistics.Win.UltraWinEditors.UltraTextEditor txtPortNumber;
 		private Infragistics.Win.UltraWinEditors.UltraCheckEditor chkConnectTarget;
@@ -70,16 +70,16 @@ namespace RALNOZA.QTMApplication
 			Infragistics.Win.Appearance appearance5 = new Infragistics.Win.Appearance();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Options));
 			this.lblTargetName = new Infragistics.Win.Misc.UltraLabel();
-			this.ultraLabel2 = new Infragistics.Win.Misc.UltraLabel();
-			this.ultraLabel3 = new Infragistics.Win.Misc.UltraLabel();
+			this.lblIPAddress = new Infragistics.Win.Misc.UltraLabel();
+			this.lblDefaultLocation = new Infragistics.Win.Misc.UltraLabel();
 			this.txtTargetName = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.txtDefaultLocation = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.btnOk = new Infragistics.Win.Misc.UltraButton();
-			this.ultraLabel1 = new Infragistics.Win.Misc.UltraLabel();
+			this.lblTimeout = new Infragistics.Win.Misc.UltraLabel();
 			this.txtIPAddress = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.errorProvider = new System.Windows.Forms.ErrorProvider();
 			this.btnCancel = new Infragistics.Win.Misc.UltraButton();
-			this.ultraLabel4 = new Infragistics.Win.Misc.UltraLabel();
+			this.lblPortNumber = new Infragistics.Win.Misc.UltraLabel();
 			this.txtTimeout = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.txtPortNumber = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
 			this.chkConnectTarget = new Infragistics.Win.UltraWinEditors.UltraCheckEditor();
@@ -98,21 +98,21 @@ namespace RALNOZA.QTMApplication
 			this.lblTargetName.TabIndex = 0;
 			this.lblTargetName.Text = "Target  Name";
 			// 
-			// ultraLabel2
+			// lblIPAddress
 			// 
-			this.ultraLabel2.Location = new System.Drawing.Point(32, 64);
-			this.ultraLabel2.Name = "ultraLabel2";
-			this.ultraLabel2.Size = new System.Drawing.Size(152, 23);
-			this.ultraLabel2.TabIndex = 2;
-			this.ultraLabel2.Text = "IP Address / Machine Name";
+			this.lblIPAddress.Location = new System.Drawing.Point(32, 64);
+			this.lblIPAddress.Name = "lblIPAddress";
+			this.lblIPAddress.Size = new System.Drawing.Size(152, 23);
+			this.lblIPAddress.TabIndex = 2;
+			this.lblIPAddress.Text = "IP Address / Machine Name";
 			// 
-			// ultraLabel3
+			// lblDefaultLocation
 			// 
-			this.ultraLabel3.Location = new System.Drawing.Point(32, 144);
-			this.ultraLabel3.Name = "ultraLabel3";
-			this.ultraLabel3.Size = new System.Drawing.Size(144, 23);
-			this.ultraLabel3.TabIndex = 6;
-			this.ultraLabel3.Text = "Default Location on Target";
+			this.lblDefaultLocation.Location = new System.Drawing.Point(32, 144);
+			this.lblDefaultLocation.Name = "lblDefaultLocation";
+			this.lblDefaultLocation.Size = new System.Drawing.Size(144, 23);
+			this.lblDefaultLocation.TabIndex = 6;
+			this.lblDefaultLocation.Text = "Default Location on Target";
 			// 
 			// txtTargetName
 			// 
@@ -150,13 +150,13 @@ namespace RALNOZA.QTMApplication
 			this.btnOk.Text = "Ok";
 			this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
 			// 
-			// ultraLabel1
+			// lblTimeout
 			// 
-			this.ultraLabel1.Location = new System.Drawing.Point(32, 184);
-			this.ultraLabel1.Name = "ultraLabel1";
-			this.ultraLabel1.Size = new System.Drawing.Size(144, 23);
-			this.ultraLabel1.TabIndex = 8;
-			this.ultraLabel1.Text = "Time Out (Seconds)";
+			this.lblTimeout.Location = new System.Drawing.Point(32, 184);
+			this.lblTimeout.Name = "lblTimeout";
+			this.lblTimeout.Size = new System.Drawing.Size(144, 23);
+			this.lblTimeout.TabIndex = 8;
+			this.lblTimeout.Text = "Time Out (Seconds)";
 			// 
 			// txtIPAddress
 			// 
@@ -187,12 +187,12 @@ namespace RALNOZA.QTMApplication
 			this.btnCancel.Text = "Cancel";
 			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			// 
-			// ultraLabel4
+			// lblPortNumber
 			// 
-			this.ultraLabel4.Location = new System.Drawing.Point(32, 104);
-			this.ultraLabel4.Name = "ultraLabel4";
-			this.ultraLabel4.TabIndex = 4;
-			this.ultraLabel4.Text = "Port Number";
+			this.lblPortNumber.Location = new System.Drawing.Point(32, 104);
+			this.lblPortNumber.Name = "lblPortNumber";
+			this.lblPortNumber.TabIndex = 4;
+			this.lblPortNumber.Text = "Port Number";
 			// 
 			// txtTimeout
 			// 
@@ -242,15 +242,15 @@ namespace RALNOZA.QTMApplication
 			this.Controls.Add(this.chkConnectTarget);
 			this.Controls.Add(this.txtPortNumber);
 			this.Controls.Add(this.txtTimeout);
-			this.Controls.Add(this.ultraLabel4);
+			this.Controls.Add(this.lblPortNumber);
 			this.Controls.Add(this.btnCancel);
 			this.Controls.Add(this.txtIPAddress);
-			this.Controls.Add(this.ultraLabel1);
+			this.Controls.Add(this.lblTimeout);
 			this.Controls.Add(this.btnOk);
 			this.Controls.Add(this.txtDefaultLocation);
 			this.Controls.Add(this.txtTargetName);
-			this.Controls.Add(this.ultraLabel3);
-			this.Controls.Add(this.ultraLabel2);
+			this.Controls.Add(this.lblDefaultLocation);
+			this.Controls.Add(this.lblIPAddress);
 			this.Controls.Add(this.lblTargetName);
 			this.HelpButton = true;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -589,10 +589,10 @@ namespace RALNOZA.QTMApplication
 			if(strPath.Length > 0)
 			{
 				// Check path of form /Temp/Test/
-				string[] Arr = strPath.Split('/');
+				string[] slashParts = strPath.Split('/');
 				// A '/' anywhere in the path makes it a forward-slash path. This is checked first,
 				// so a mixed path like "C:\a/b" gets "/" appended.
-				if(Arr.Length > 1)
+				if(slashParts.Length > 1)
 				{
 					if(strPath.EndsWith("/") == false)
 					{
@@ -603,10 +603,10 @@ namespace RALNOZA.QTMApplication
 				}
 
 				// Check path of form C:\My\Test\
-				string[] Arr1 = strPath.Split('\\');
+				string[] backslashParts = strPath.Split('\\');
 				// "C:\Scripts" becomes "C:\Scripts\". "/usr/x" was already handled above and
 				// becomes "/usr/x/".
-				if(Arr1.Length > 1)
+				if(backslashParts.Length > 1)
 				{
 					if(strPath.EndsWith(@"\") == false)
 					{
